@@ -1,0 +1,77 @@
+using System;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+/// <summary>
+/// Channel with ads, IAP, leaderboard and rating all turned off.
+/// </summary>
+public class DORSALIOMainLandHuaweiClient : ClientBase, GameClient
+{
+    // Methods
+    public DORSALIOMainLandHuaweiClient()
+    {
+        this.clientName = "dorsalio-huawei";
+        // Same item permutation as the other channel clients: GetBundleMapping("iap.item1")
+        // returns "iap.item4".
+        this.bundleMappings["iap.item1"] = "iap.item4";
+        this.bundleMappings["iap.item2"] = "iap.item5";
+        this.bundleMappings["iap.item3"] = "iap.item2";
+        this.bundleMappings["iap.item4"] = "iap.item1";
+        this.bundleMappings["iap.item5"] = "iap.item3";
+        this.socialLinks["twitter"] = "https://publisher.example/twitter";
+        this.socialLinks["facebook"] = "https://publisher.example/facebook";
+        this.socialLinks["instagram"] = "https://publisher.example/instagram";
+        this.lbItems["topBouncers"] = new string[] { "PUBLISHER_LEADERBOARD_ID_TOP_BOUNCERS", "topBouncersSunpolis" };
+        this.lbItems["topFlags"] = new string[] { "PUBLISHER_LEADERBOARD_ID_TOP_FLAGS", "topFlagsSunpolis" };
+        this.defaultLanguage = "zh-CN";
+        this.maxLivesLevel2 = 3;
+        this.maxLivesLevel2LevelId = 3;
+        this.lifeRestoreTime = 600f;
+        this.androidGP = true;
+        this.adsEnabledCheckpoint = false;
+        this.adsEnabledLives = false;
+        this.adsEnabledRestoreSingleLife = false;
+        this.adsRewardRestoresMaxLives = true;
+        this.iapEnabled = false;
+        this.iapOnly = false;
+        this.leaderboardEnabled = false;
+        this.statsBouncesEnabled = true;
+        this.adsPublisherId = "PUBLISHER_ADS_PUBLISHER_ID";
+        this.socialLinkIos = "https://publisher.example/apps";
+        this.socialLinkAndroid = string.Empty;
+        this.iosPublisherId = "PUBLISHER_IOS_APP_ID";
+        this.androidPublisherId = "com.example.publisher.sunpolis";
+        this.upgradeCheck = false;
+        this.sdk = "huawei";
+        this.enableRating = false;
+    }
+
+    /// <summary>
+    /// The case-insensitive match keeps lang as typed. Every other value, "zh-CN" included, is
+    /// replaced by "zh-CHS", and a null lang throws.
+    /// </summary>
+    public string FilterLanguage(string lang)
+    {
+        switch (lang.ToLower())
+        {
+            case "zh-cht":
+            case "zh-chs":
+            case "en":
+                break;
+            default:
+                lang = "zh-CHS";
+                break;
+        }
+        return lang;
+    }
+
+    public string GetPromo1BundleCode()
+    {
+        return string.Empty;
+    }
+
+    public string[] GetPromo1HiddenItems()
+    {
+        return new string[0];
+    }
+}

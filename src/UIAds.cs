@@ -1,0 +1,124 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class UIAdsLoading : UIDefaultWindow {
+
+	// Use this for initialization
+	void Awake () {
+		gameController=GameObject.Find("GameController").GetComponent<GameController>();
+	}
+	
+	void Start () {
+	
+	}
+
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
+
+public class UIAdsNoChoice : UIDefaultWindow {
+
+	Text timerText;
+	GameObject timerBox;
+	
+	void Awake(){
+		base.Awake();
+	}
+
+	// Use this for initialization
+	void Start () {
+		
+		timerBox=transform.Find("TimerText").gameObject;
+		timerText=timerBox.GetComponent<Text>();
+		
+		// Status is checked first and SetReady runs after it, so the window opens showing the
+		// ready text.
+		mainText.text=gameController.GetText("ads_life_restore");
+		
+		CheckStatus();
+		SetReady();
+		
+	}
+
+	public void HideTimer(){
+		timerBox.SetActive(false);
+	}
+
+	public void ShowTimer(){
+		timerBox.SetActive(true);
+	}
+
+	public void SetLoading(){
+		
+		// Every "3" in the localized text becomes the max lives. For example, with 5 lives "3"
+		// becomes "5".
+		sbyte maxLive=gameController.GetCurrentMaxLives();
+
+		string txt=gameController.GetText("ads_life_restore_no_net");
+		txt=txt.Replace("3",maxLive.ToString());
+		
+		mainText.text=txt;
+		
+		base.SetLoading();
+	}
+	
+	public void SetReady(){
+		
+		sbyte maxLive=gameController.GetCurrentMaxLives();
+		
+		string txt=gameController.GetText("ads_life_restore");
+		txt=txt.Replace("3","1");
+		
+		mainText.text=txt;
+		
+		base.SetReady();
+	}
+
+	void CheckStatus(){
+		
+		// Without a callback, the current text stays as it is.
+		if(OnStatusChangeCallback==null){return;}
+
+		bool stat=OnStatusChangeCallback();
+
+		if(stat){
+			
+			SetReady();
+			
+		}else{
+			
+			SetLoading();
+			
+		}
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+		// Negative values leave the text unchanged. The cast binds before /60, so 125.4 s gives 2
+		// minutes and round(5.4)=5 seconds, shown as "02:05".
+		if(gameController.lifeRestoreTimeCurrent>=0){
+			
+			int sec= (int)Mathf.Round(gameController.lifeRestoreTimeCurrent%60);
+			int mi= (int)gameController.lifeRestoreTimeCurrent/60;
+			
+			timerText.text=mi.ToString("00")+":"+sec.ToString("00");
+			
+		}
+		
+		// Ad readiness is re-polled every refreshTimeStart seconds of unscaled time.
+		refreshTimeCurrent-=Time.unscaledDeltaTime;
+		if(refreshTimeCurrent<=0){
+			
+			refreshTimeCurrent=refreshTimeStart;
+			
+			CheckStatus();
+		}
+		
+		
+	}
+}
