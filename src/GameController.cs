@@ -547,7 +547,7 @@ public class GameController : MonoBehaviour {
 		if (glbGO == null){
 			glbGO = new GameObject("GlobalGO");
 			glbGO.AddComponent<Persistent>();
-			glbGO.AddComponent<AdsManager>();
+			glbGO.AddComponent<AdsManagerCustom>();
 		}
 		
 		Persistent persistent = glbGO.GetComponent<Persistent>();
@@ -558,7 +558,7 @@ public class GameController : MonoBehaviour {
 		if (gameClient.GetAdsEnabledLives() == false){
 			sunsBox.SetActive(false);
 		} else {
-			adsManager = glbGO.GetComponent<AdsManager>();
+			adsManager = glbGO.GetComponent<AdsManagerCustom>();
 			sunsBox.SetActive(true);
 		}
 
@@ -2187,7 +2187,7 @@ public class GameController : MonoBehaviour {
 
     public int hackSetFlagCount;
 
-	public AdsManager adsManager;
+	public AdsManagerCustom adsManager;
 
 	private bool pPrefsBufferOn = false;
 

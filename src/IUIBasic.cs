@@ -1,0 +1,6 @@
+/// <summary>
+/// A window the game can close when the player taps elsewhere.
+/// </summary>
+public interface IUIBasic {
+	void Hide();
+}
