@@ -26,6 +26,15 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
         static double fixedTime;
 
+        /// <summary>Every object, in creation order, prefabs included.</summary>
+        public static IEnumerable<GameObject> Objects { get { return objects.ToArray(); } }
+
+        /// <summary>The state an Animator was last told to play on that layer (for the host's inspect).</summary>
+        public static string StateOf(Animator animator, int layer = 0)
+        {
+            return animator.GetCurrentAnimatorStateInfo(layer).state;
+        }
+
         /// <summary>Exceptions thrown by scripts; like Unity, the loop logs them and goes on.</summary>
         public static readonly List<Exception> errors = new List<Exception>();
 
@@ -317,8 +326,31 @@ namespace UnityEngine
                 if (!c.a.gameObject.activeInHierarchy || !c.b.gameObject.activeInHierarchy)
                     contacts.Remove(c);
                 else
+                {
+                    Resolve(c, false);
                     Deliver(c, "Stay");
+                }
             }
+        }
+
+        /// <summary>A collision turns back a body's speed into the other collider: bounced on entry, stopped after.</summary>
+        static void Resolve(Contact c, bool entering)
+        {
+            if (c.trigger) return;
+            float e = entering ? Math.Max(Bounciness(c.a), Bounciness(c.b)) : 0f;
+            Push(c.a, c.b, e);
+            Push(c.b, c.a, e);
+        }
+
+        static float Bounciness(Collider2D c) { return c.sharedMaterial != null ? c.sharedMaterial.bounciness : 0f; }
+
+        static void Push(Collider2D self, Collider2D other, float bounciness)
+        {
+            Rigidbody2D rb = self.attachedRigidbody;
+            if (rb == null || rb.isKinematic) return;
+            Vector2 n = Collision2D.Contact(self, other).normal;
+            float into = rb.velocity.x * n.x + rb.velocity.y * n.y;
+            if (into < 0) rb.velocity -= n * ((1 + bounciness) * into);
         }
 
         /// <summary>Starts a contact between two colliders: a collision, or a trigger when either is one.</summary>
@@ -327,6 +359,7 @@ namespace UnityEngine
             if (contacts.Any(c => c.a == a && c.b == b)) return;
             Contact contact = new Contact { a = a, b = b, trigger = a.isTrigger || b.isTrigger };
             contacts.Add(contact);
+            Resolve(contact, true);
             Deliver(contact, "Enter");
         }
 

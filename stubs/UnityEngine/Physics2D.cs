@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics: a Rigidbody2D that the physics step integrates (gravity,
 // forces, drag), colliders with bounds, and the Collision2D handed to contact messages. There is
-// no collision detection: the host raises contacts through Engine.BeginContact/EndContact.
+// no collision detection: the host raises contacts through Engine.BeginContact/EndContact, and a
+// contact bounces a body back by the colliders' bounciness and keeps it from moving into the other.
 using System;
 
 namespace UnityEngine
@@ -127,12 +128,18 @@ namespace UnityEngine
         {
             collider = other;
             otherCollider = self;
+            points = new[] { Contact(self, other) };
+        }
+
+        /// <summary>The closest point of the other collider's bounds, and the normal from it toward self.</summary>
+        internal static ContactPoint2D Contact(Collider2D self, Collider2D other)
+        {
             Bounds ob = other.bounds;
             Vector2 p = self.bounds.center;
             Vector2 closest = new Vector2(Mathf.Clamp(p.x, ob.min.x, ob.max.x), Mathf.Clamp(p.y, ob.min.y, ob.max.y));
             Vector2 n = p - closest;
             n = n.sqrMagnitude < 1e-8f ? new Vector2(0, p.y >= ob.center.y ? 1 : -1) : n.normalized;
-            points = new[] { new ContactPoint2D { point = closest, normal = n } };
+            return new ContactPoint2D { point = closest, normal = n };
         }
 
         public Collider2D collider { get; }

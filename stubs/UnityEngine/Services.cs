@@ -61,7 +61,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> keysPending = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> keysOneFrame = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
         public static bool touchPressureSupported { get { return false; } }
@@ -81,16 +80,11 @@ namespace UnityEngine
             held[button] = down;
         }
 
-        /// <summary>Host side: a key goes down or up; oneFrame lets it go after the next frame.</summary>
-        public static void SetKey(KeyCode key, bool down, bool oneFrame = false)
+        /// <summary>Host side: a key goes down (seen as pressed in the next frame) or up.</summary>
+        public static void SetKey(KeyCode key, bool down)
         {
-            if (!down)
-            {
-                keys.Remove(key);
-                return;
-            }
-            if (keys.Add(key)) keysPending.Add(key);
-            if (oneFrame) keysOneFrame.Add(key);
+            if (!down) keys.Remove(key);
+            else if (keys.Add(key)) keysPending.Add(key);
         }
 
         internal static void BeginFrame()
@@ -109,8 +103,6 @@ namespace UnityEngine
         {
             Array.Clear(pressed, 0, pressed.Length);
             keysDown.Clear();
-            keys.ExceptWith(keysOneFrame);
-            keysOneFrame.Clear();
         }
 
         internal static void Reset()
@@ -121,7 +113,6 @@ namespace UnityEngine
             keys.Clear();
             keysPending.Clear();
             keysDown.Clear();
-            keysOneFrame.Clear();
             mousePosition = Vector3.zero;
         }
     }

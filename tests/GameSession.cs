@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The example's scene in a fresh world with its own PlayerPrefs folder; what the game prints is
+/// captured. Restart() starts the game again on the same saved data, as a new launch does.
+/// </summary>
+public sealed class GameSession : IDisposable
+{
+    readonly string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    readonly StringWriter output = new StringWriter();
+    readonly TextWriter console = Console.Out;
+    Host host;
+
+    public GameSession(int seed = 1)
+    {
+        Application.persistentDataPath = folder;
+        Console.SetOut(output);
+        Start(seed);
+    }
+
+    void Start(int seed)
+    {
+        Engine.Reset();
+        Globals.firstLaunch = true;
+        UnityEngine.Random.InitState(seed);
+        host = new Host();
+        Scene.Load();
+    }
+
+    /// <summary>Quits as the example does at the end of input, then launches again.</summary>
+    public void Restart(int seed = 1)
+    {
+        host.Finish();
+        Start(seed);
+    }
+
+    public GameController Gc { get { return GameObject.Find("GameController").GetComponent<GameController>(); } }
+    public Sun Sun { get { return GameObject.Find("CircleSun").GetComponent<Sun>(); } }
+    public string Output { get { return output.ToString(); } }
+
+    public void Run(params string[] commands)
+    {
+        foreach (string command in commands) host.Execute(command);
+    }
+
+    /// <summary>Boot, the intro's end and the launch, with the level 0 hints closed.</summary>
+    public void Launch()
+    {
+        Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 6", "press 900 300", "release", "wait 6");
+        while (Time.timeScale == 0f) Run("press 900 300", "release", "wait 4");
+    }
+
+    public string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
+    public bool Shown(string path) { return GameObject.Find(path) != null; }
+
+    public T[] Laid<T>() where T : Component
+    {
+        return Engine.Objects.Where(go => go.transform.parent == null && go.activeInHierarchy).Select(go => go.GetComponent<T>()).Where(c => c != null).ToArray();
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Assert.Empty(Engine.errors);
+        if (Directory.Exists(folder)) Directory.Delete(folder, true);
+    }
+}
