@@ -107,6 +107,7 @@ public class Host
             Console.WriteLine("nothing named " + name + " to touch");
             return;
         }
+        if (touching.ContainsKey(name)) Leave(name);
         touching[name] = target;
         Engine.BeginContact(SunCollider, target);
     }

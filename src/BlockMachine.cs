@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -84,17 +83,20 @@ public class BlockMachine : MonoBehaviour {
 	}
 
 	public void MoveOut(float x){
-		foreach (Slot slot in layout){
-			if (slot.laid){
-				Vector3 p = slot.go.transform.position;
-				LeanTween.move(slot.go, new Vector3(p.x, p.y - moveOutDepth, p.z), moveOutTime);
-			}
+		List<Slot> moving = layout.FindAll(slot => slot.laid);
+		int pending = moving.Count;
+		foreach (Slot slot in moving){
+			Vector3 p = slot.go.transform.position;
+			LeanTween.move(slot.go, new Vector3(p.x, p.y - moveOutDepth, p.z), moveOutTime).setOnComplete(() => {
+				pending--;
+				if (pending == 0){
+					NextLevel(x);
+				}
+			});
 		}
-		StartCoroutine(NextLevel(x));
 	}
 
-	private IEnumerator NextLevel(float x){
-		yield return new WaitForSeconds(moveOutTime);
+	private void NextLevel(float x){
 		ClearAll();
 		gc.ResetToNextLevel();
 		currentLvlInfo = gc.GetStory();

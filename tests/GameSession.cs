@@ -18,10 +18,18 @@ public sealed class GameSession : IDisposable
     readonly TextWriter console = Console.Out;
     Host host;
 
-    public GameSession(int seed = 1)
+    /// <summary>A first launch, or one that resumes at a saved checkpoint.</summary>
+    public GameSession(int level = 0, int seed = 1)
     {
         Application.persistentDataPath = folder;
         Console.SetOut(output);
+        Engine.Reset();
+        if (level > 0)
+        {
+            PlayerPrefs.SetInt("FlagCount", level);
+            PlayerPrefs.SetInt("TargetLevel", level);
+            PlayerPrefs.Save();
+        }
         Start(seed);
     }
 
@@ -54,16 +62,33 @@ public sealed class GameSession : IDisposable
     public void Launch()
     {
         Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 6", "press 900 300", "release", "wait 6");
-        while (Time.timeScale == 0f) Run("press 900 300", "release", "wait 4");
+        CloseHints();
+    }
+
+    /// <summary>Taps away the tutorial boxes that pause the game, each once its timer has run.</summary>
+    public void CloseHints()
+    {
+        while (Time.timeScale == 0f) Run("press 900 300", "release", "wait 6");
+    }
+
+    /// <summary>Warps onto a block's top and bounces on it once.</summary>
+    public void Bounce(GameObject block)
+    {
+        string kind = block.name.Replace("(Clone)", "");
+        Bounds top = block.GetComponent<BlockBase>().GetCollider().bounds;
+        Run("warp " + Num(top.center.x) + " " + Num(top.max.y + 0.5f), "touch " + kind, "frames 1", "leave " + kind);
+    }
+
+    static string Num(float f) { return f.ToString(System.Globalization.CultureInfo.InvariantCulture); }
+
+    /// <summary>Active components of that type in the scene, pooled copies left out.</summary>
+    public T[] Active<T>()
+    {
+        return Engine.Objects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).Where(c => c != null).ToArray();
     }
 
     public string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
     public bool Shown(string path) { return GameObject.Find(path) != null; }
-
-    public T[] Laid<T>() where T : Component
-    {
-        return Engine.Objects.Where(go => go.transform.parent == null && go.activeInHierarchy).Select(go => go.GetComponent<T>()).Where(c => c != null).ToArray();
-    }
 
     public void Dispose()
     {
