@@ -19,7 +19,7 @@ public sealed class GameSession : IDisposable
     Host host;
 
     /// <summary>A first launch, or one that resumes at a saved checkpoint.</summary>
-    public GameSession(int level = 0, int seed = 1)
+    public GameSession(int level = 0, int seed = 1, Action prefs = null)
     {
         Application.persistentDataPath = folder;
         Console.SetOut(output);
@@ -28,8 +28,9 @@ public sealed class GameSession : IDisposable
         {
             PlayerPrefs.SetInt("FlagCount", level);
             PlayerPrefs.SetInt("TargetLevel", level);
-            PlayerPrefs.Save();
         }
+        prefs?.Invoke();
+        PlayerPrefs.Save();
         Start(seed);
     }
 
@@ -42,10 +43,13 @@ public sealed class GameSession : IDisposable
         Scene.Load();
     }
 
-    /// <summary>Quits as the example does at the end of input, then launches again.</summary>
-    public void Restart(int seed = 1)
+    /// <summary>Quits as the example does at the end of input, then launches again, the saved data changed first by prefs.</summary>
+    public void Restart(Action prefs = null, int seed = 1)
     {
         host.Finish();
+        Engine.Reset();
+        prefs?.Invoke();
+        PlayerPrefs.Save();
         Start(seed);
     }
 
