@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public static class Stats {
 
-	public const string Ghost25Achievement = "achievement_25_ghosts";
-	public const string Ghost50Achievement = "achievement_50_ghosts";
+	private const string Ghost25Achievement = "achievement_25_ghosts";
+	private const string Ghost50Achievement = "achievement_50_ghosts";
 
 	public static int blockTouchCount;
 	public static int ghostCount;

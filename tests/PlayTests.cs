@@ -347,8 +347,8 @@ public class PlayTests
             game.Gc.AddPoints(1);
             game.Gc.AddPoints(24);
             game.Gc.AddPoints(1);
-            Assert.Single(game.Output.Split('\n'), l => l == "achievement: " + Stats.Ghost25Achievement + " 100");
-            Assert.Single(game.Output.Split('\n'), l => l == "achievement: " + Stats.Ghost50Achievement + " 100");
+            Assert.Single(game.Output.Split('\n'), l => l == "achievement: achievement_25_ghosts 100");
+            Assert.Single(game.Output.Split('\n'), l => l == "achievement: achievement_50_ghosts 100");
         }
     }
 

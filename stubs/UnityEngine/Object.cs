@@ -177,7 +177,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         [field: SerializeField] public bool enabled { get; set; } = true;
-        public bool isActiveAndEnabled { get { return enabled && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour

@@ -16,7 +16,6 @@ namespace UnityEngine
     public class PhysicsMaterial2D : Object
     {
         public float bounciness;
-        public float friction = 0.4f;
 
         public PhysicsMaterial2D() { }
         public PhysicsMaterial2D(string name) { this.name = name; }
@@ -127,7 +126,6 @@ namespace UnityEngine
         internal Collision2D(Collider2D self, Collider2D other)
         {
             collider = other;
-            otherCollider = self;
             points = new[] { Contact(self, other) };
         }
 
@@ -143,11 +141,9 @@ namespace UnityEngine
         }
 
         public Collider2D collider { get; }
-        public Collider2D otherCollider { get; }
         public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
         public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
         public Transform transform { get { return gameObject.transform; } }
-        public ContactPoint2D[] contacts { get { return (ContactPoint2D[])points.Clone(); } }
 
         public int GetContacts(ContactPoint2D[] buffer)
         {

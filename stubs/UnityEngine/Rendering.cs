@@ -56,7 +56,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) { points[index] = position; }
-        public Vector3 GetPosition(int index) { return points[index]; }
 
         public void SetWidth(float start, float end)
         {
@@ -95,7 +94,6 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) ? (float)v : 0f; }
     }
@@ -173,7 +171,6 @@ namespace UnityEngine
     {
         [field: SerializeField] public AudioClip clip { get; set; }
         [field: SerializeField] public bool loop { get; set; }
-        [field: SerializeField] public float volume { get; set; } = 1f;
         public bool mute { get; set; }
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }

@@ -41,9 +41,9 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Space, Escape, Return, Mouse0, Mouse1, Mouse2 }
+    public enum KeyCode { None, Space, Escape, Mouse1 }
 
-    public enum TouchType { Direct, Indirect, Stylus }
+    public enum TouchType { Direct, Stylus }
 
     public struct Touch
     {
