@@ -13,9 +13,9 @@ public static class Scene
     static readonly Sprite onSound = new Sprite("SoundOn", new Vector2(1, 1));
     static readonly Sprite offSound = new Sprite("SoundOff", new Vector2(1, 1));
 
-    public static readonly string[] BlockKinds = { "BasicBlock", "BigBlock", "BlackBlock", "Bank", "DoorBlock", "Esse", "Grid", "EmptyFlying", "Feather", "GlowingBall" };
+    static readonly string[] BlockKinds = { "BasicBlock", "BigBlock", "BlackBlock", "Bank", "DoorBlock", "Esse", "Grid", "EmptyFlying", "Feather", "GlowingBall" };
 
-    public static readonly string[] TutorialBoxes = {
+    static readonly string[] TutorialBoxes = {
         "Intro", "Bounce", "Controls", "Checkpoints", "FirstGhost", "FirstLight", "FirstDeath", "Pause", "FirstDeathStop",
         "Missed", "Spare", "SeeFlag", "LightUp", "BirdControl", "ClientIntro", "PowerFlame", "BackForward", "ShrinkGrow" };
 

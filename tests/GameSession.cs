@@ -62,11 +62,30 @@ public sealed class GameSession : IDisposable
         foreach (string command in commands) host.Execute(command);
     }
 
+    /// <summary>Boot and the intro's end, then that many seconds.</summary>
+    public void EndIntro(float seconds)
+    {
+        Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait " + Num(seconds));
+    }
+
+    /// <summary>A tap in the middle of the screen, and a frame.</summary>
+    public void Tap()
+    {
+        Run("press 900 300", "release", "frames 1");
+    }
+
     /// <summary>Boot, the intro's end and the launch, with the level 0 hints closed.</summary>
     public void Launch()
     {
-        Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 6", "press 900 300", "release", "wait 6");
+        EndIntro(6);
+        Run("press 900 300", "release", "wait 6");
         CloseHints();
+    }
+
+    /// <summary>The first laid blocks from the left, feathers left out (they are caught, not bounced on).</summary>
+    public BlockBase[] FirstBlocks(int count)
+    {
+        return Active<BlockBase>().Where(b => !(b is Feather)).OrderBy(b => b.transform.position.x).Take(count).ToArray();
     }
 
     /// <summary>Taps away the tutorial boxes that pause the game, each once its timer has run.</summary>

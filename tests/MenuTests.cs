@@ -229,7 +229,7 @@ public class MenuTests
         {
             using (GameSession game = new GameSession(level: 1))
             {
-                game.Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 4");
+                game.EndIntro(4);
                 Assert.True(game.Shown("/Canvas/Sony10Suns"));
                 game.Run("send GameController AddFreeSuns", "wait 1");
                 Assert.Equal("13", game.Text("/Canvas/Suns"));
@@ -238,7 +238,7 @@ public class MenuTests
                 game.Run("send GameController AddFreeSuns");
                 Assert.Equal("13", game.Text("/Canvas/Suns"));
                 game.Restart();
-                game.Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 4");
+                game.EndIntro(4);
                 Assert.False(game.Shown("/Canvas/Sony10Suns"));
             }
         }
@@ -248,7 +248,7 @@ public class MenuTests
         }
         using (GameSession game = new GameSession(level: 1))
         {
-            game.Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 4");
+            game.EndIntro(4);
             Assert.False(game.Shown("/Canvas/Sony10Suns"));
         }
     }

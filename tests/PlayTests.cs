@@ -14,7 +14,7 @@ public class PlayTests
     {
         using (GameSession game = new GameSession(level: 1))
         {
-            game.Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 1");
+            game.EndIntro(1);
             Assert.True(game.Sun.rb.isKinematic);
             game.Launch();
             Assert.True(game.Gc.gameon);
@@ -226,7 +226,7 @@ public class PlayTests
             game.Run("release", "frames 1");
             Assert.Equal(0, bird.lineRenderer.positionCount);
 
-            foreach (BlockBase block in game.Active<BlockBase>().Where(b => !(b is Feather)).OrderBy(b => b.transform.position.x).Take(6))
+            foreach (BlockBase block in game.FirstBlocks(6))
             {
                 Assert.False(game.Shown("/Canvas/ControlButton"));
                 game.Bounce(block.gameObject);
@@ -258,7 +258,7 @@ public class PlayTests
             game.Launch();
             Sun sun = game.Sun;
             sun.currentControlTime = sun.maxControlTime;
-            foreach (BlockBase block in game.Active<BlockBase>().Where(b => !(b is Feather)).OrderBy(b => b.transform.position.x).Take(6)) game.Bounce(block.gameObject);
+            foreach (BlockBase block in game.FirstBlocks(6)) game.Bounce(block.gameObject);
             Assert.Equal(sun.maxControlTime, sun.currentControlTime);
             Assert.Equal(0, game.Gc.blockTouchCount);
 

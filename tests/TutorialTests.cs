@@ -14,7 +14,8 @@ public class TutorialTests
     {
         using (GameSession game = new GameSession())
         {
-            game.Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 6", "press 900 300", "release", "frames 1");
+            game.EndIntro(6);
+            game.Tap();
             Assert.Equal("Controls", Box(game));
             Assert.True(game.Gc.GameIsPaused());
             game.Run("wait 6", "press 900 300", "release", "wait 0.5");
@@ -65,17 +66,20 @@ public class TutorialTests
     {
         using (GameSession game = new GameSession(level: 2))
         {
-            game.Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 6", "press 900 300", "release", "frames 1");
+            game.EndIntro(6);
+            game.Tap();
             Assert.Equal("ShrinkGrow", Box(game));
             Assert.Equal(1, PlayerPrefs.GetInt("tuto_shrinkGrowDone"));
             game.Restart();
-            game.Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 6", "press 900 300", "release", "frames 1");
+            game.EndIntro(6);
+            game.Tap();
             Assert.True(game.Gc.gameon);
             Assert.False(game.Gc.GameIsPaused());
         }
         using (GameSession game = new GameSession(level: 1))
         {
-            game.Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 6", "press 900 300", "release", "frames 1");
+            game.EndIntro(6);
+            game.Tap();
             Assert.Equal("BackForward", Box(game));
         }
     }
@@ -87,7 +91,7 @@ public class TutorialTests
         {
             game.Launch();
             game.Sun.currentControlTime = 4;
-            foreach (BlockBase block in game.Active<BlockBase>().Where(b => !(b is Feather)).OrderBy(b => b.transform.position.x).Take(6)) game.Bounce(block.gameObject);
+            foreach (BlockBase block in game.FirstBlocks(6)) game.Bounce(block.gameObject);
             game.Run("wait 3.1");
             Assert.Equal("BirdControl", Box(game));
             Assert.True(PlayerPrefs.HasKey("tuto_birdControlDone"));
@@ -120,7 +124,8 @@ public class TutorialTests
     {
         using (GameSession game = new GameSession(level: 1))
         {
-            game.Run("frames 10", "send /Canvas/tutorial/Boxes/Intro OnAnimDone", "wait 4", "send tutorial StartSlideshow");
+            game.EndIntro(4);
+            game.Run("send tutorial StartSlideshow");
             string[] order = { "Controls", "BackForward", "Bounce", "FirstDeath", "FirstDeathStop", "Checkpoints", "FirstGhost", "LightUp", "SeeFlag", "FirstLight", "Missed", "Pause", "BirdControl", "PowerFlame", "ShrinkGrow" };
             foreach (string box in order)
             {
