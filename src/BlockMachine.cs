@@ -31,7 +31,6 @@ public class BlockMachine : MonoBehaviour {
 
 	private class Slot {
 		public string kind;
-		public bool flyer;
 		public float x;
 		public float y;
 		public float width;
@@ -57,6 +56,7 @@ public class BlockMachine : MonoBehaviour {
 
 	public void Reset(){
 		currentLvlInfo = gc.GetStory();
+		gc.SetLastLevelStory();
 		if (layoutLevel != gc.GetCurrentLevel()){
 			NewLayout();
 		}
@@ -132,7 +132,7 @@ public class BlockMachine : MonoBehaviour {
 				flagSlot = slot;
 				if (flyers.Count > 0 && Random.value < flyerChance){
 					float size = Random.Range(flyerMinSize, flyerMaxSize);
-					layout.Add(new Slot { kind = flyers[Random.Range(0, flyers.Count)], flyer = true, x = slot.x, y = Random.Range(minFlyerHeight, maxFlyerHeight), width = size, height = size });
+					layout.Add(new Slot { kind = flyers[Random.Range(0, flyers.Count)], x = slot.x, y = Random.Range(minFlyerHeight, maxFlyerHeight), width = size, height = size });
 				}
 			}
 			cursor += length;

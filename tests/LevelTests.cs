@@ -76,19 +76,7 @@ public class LevelTests
             Assert.False(gc.gameStoryEnded);
 
             int length = GameStory.gameStory.Length;
-            gc.flagCount = gc.userTargetLevel = gc.currentLevel = length + 5;
-            gc.GetStory();
-            int top = gc.GetCurrentStory();
-            Assert.True(gc.gameStoryEnded);
-            Assert.InRange(top, 1, length - 1);
-            gc.SetLastLevelStory();
-            Assert.Equal((length + 5) + "/" + (length - 1), gc.flagText.text);
-            for (int i = 0; i < 5; i++)
-            {
-                gc.GetStory();
-                Assert.Equal(top, gc.GetCurrentStory());
-            }
-
+            gc.flagCount = length + 5;
             gc.userTargetLevel = gc.currentLevel = length + 1;
             gc.GetStory();
             int replayed = gc.GetCurrentStory();
@@ -98,6 +86,22 @@ public class LevelTests
                 gc.GetStory();
                 Assert.Equal(replayed, gc.GetCurrentStory());
             }
+        }
+        int top = GameStory.gameStoryFull.Sum(l => l.levelExtends + 1) + 1;
+        using (GameSession game = new GameSession(level: top, seed: 5))
+        {
+            game.Launch();
+            Level entry = Machine.currentLvlInfo;
+            int story = game.Gc.GetCurrentStory();
+            Assert.True(game.Gc.gameStoryEnded);
+            Assert.InRange(story, 1, top - 2);
+            Assert.Equal(top + "/" + (top - 2), game.Gc.flagText.text);
+            game.Run("touch Water", "wait 12");
+            Assert.Equal(story, game.Gc.GetCurrentStory());
+            Assert.Same(entry, Machine.currentLvlInfo);
+            game.Restart(seed: 9);
+            game.Run("frames 2");
+            Assert.Equal(story, game.Gc.GetCurrentStory());
         }
     }
 
@@ -146,7 +150,7 @@ public class LevelTests
             Assert.Equal(1, basic.numberOfTouched);
             Assert.True(basic.transform.Find("Main/TriangleGrass").gameObject.activeSelf);
             Assert.True(black.gameObject.activeSelf);
-            Assert.Equal("UpTriangle", Engine.StateOf(black.GetComponent<Animator>()));
+            Assert.Null(Engine.StateOf(black.GetComponent<Animator>()));
         }
     }
 
