@@ -272,10 +272,10 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void LoadTutorialPrefs(){
-		tutorial.birdControlDone = PlayerPrefs.HasKey("tuto_birdControlDone");
-		tutorial.powerFlameDone = PlayerPrefs.HasKey("tuto_powerFlameDone");
-		tutorial.backForwardDone = PlayerPrefs.HasKey("tuto_backForwardDone");
-		tutorial.shrinkGrowDone = PlayerPrefs.HasKey("tuto_shrinkGrowDone");
+		tutorial.birdControlDone = PlayerPrefs.GetInt("tuto_birdControlDone") == 1;
+		tutorial.powerFlameDone = PlayerPrefs.GetInt("tuto_powerFlameDone") == 1;
+		tutorial.backForwardDone = PlayerPrefs.GetInt("tuto_backForwardDone") == 1;
+		tutorial.shrinkGrowDone = PlayerPrefs.GetInt("tuto_shrinkGrowDone") == 1;
 	}
 
 	public void SaveTutorialPrefs(){

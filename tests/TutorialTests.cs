@@ -64,23 +64,21 @@ public class TutorialTests
     [Fact]
     public void PlayersWithTwoFlagsSeeShrinkGrowOnceOthersBackForward()
     {
-        using (GameSession game = new GameSession(level: 2))
-        {
-            game.EndIntro(6);
-            game.Tap();
-            Assert.Equal("ShrinkGrow", Box(game));
-            Assert.Equal(1, PlayerPrefs.GetInt("tuto_shrinkGrowDone"));
-            game.Restart();
-            game.EndIntro(6);
-            game.Tap();
-            Assert.True(game.Gc.gameon);
-            Assert.False(game.Gc.GameIsPaused());
-        }
         using (GameSession game = new GameSession(level: 1))
         {
             game.EndIntro(6);
             game.Tap();
             Assert.Equal("BackForward", Box(game));
+            Assert.Equal(0, PlayerPrefs.GetInt("tuto_shrinkGrowDone", -1));
+            game.Restart(() => { PlayerPrefs.SetInt("FlagCount", 2); PlayerPrefs.SetInt("TargetLevel", 2); });
+            game.EndIntro(6);
+            game.Tap();
+            Assert.Equal("ShrinkGrow", Box(game));
+            game.Restart();
+            game.EndIntro(6);
+            game.Tap();
+            Assert.True(game.Gc.gameon);
+            Assert.False(game.Gc.GameIsPaused());
         }
     }
 
