@@ -137,7 +137,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void ScoresAreReportedFromTheFirstResetAfterStartAndTheServiceViewsOpen()
+    public void ScoresAreReportedAtEveryResetAfterStartAndTheServiceViewsOpen()
     {
         using (GameSession game = new GameSession(level: 1))
         {
@@ -150,7 +150,8 @@ public class MenuTests
             Assert.Contains("score: STUDIO_LEADERBOARD_ID_TOP_FLAGS 1", game.Output);
             game.Gc.reloadScene(0);
             game.Run("wait 3");
-            Assert.Contains("log: GPG NOT supported.", game.Output);
+            Assert.Contains("log: GPG supported.", game.Output);
+            Assert.Equal(2, game.Output.Split("score: STUDIO_LEADERBOARD_ID_TOP_FLAGS 1").Length - 1);
             game.Run("send GameController ShowHighScores", "send GameController ShowAchievements", "send GameController SubmitScore");
             Assert.Contains("leaderboard: shown", game.Output);
             Assert.Contains("achievements: shown", game.Output);

@@ -1,5 +1,5 @@
-// Stand-in for the Google Play Games plug-in: this machine has no Play Games, and sign-in goes
-// through the Social stand-in.
+// Stand-in for the Google Play Games plug-in: sign-in and scores go through the Social stand-in,
+// which is the service the plug-in is asked about.
 using UnityEngine;
 
 namespace GooglePlayGames
@@ -16,6 +16,6 @@ namespace GooglePlayGames.OurUtils
 {
     public static class PlatformUtils
     {
-        public static bool Supported { get { return false; } }
+        public static bool Supported { get { return true; } }
     }
 }
