@@ -114,6 +114,7 @@ namespace UnityEngine
             if (!root && !t.gameObject.active) return;
             foreach (Component c in t.gameObject.components.ToArray())
             {
+                if (c is Animator animator) animator.states.Clear();
                 if (!(c is MonoBehaviour mb)) continue;
                 if (mb.awoken && mb.enabled) Call(mb, "OnDisable");
                 StopCoroutine(mb, null);

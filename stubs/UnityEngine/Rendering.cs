@@ -77,7 +77,8 @@ namespace UnityEngine
     /// <summary>Keeps the state each layer was told to play and the parameters; no clip runs.</summary>
     public class Animator : Behaviour
     {
-        readonly Dictionary<int, string> states = new Dictionary<int, string>();
+        /// <summary>Forgotten when the object is deactivated, as Unity's starts again from its default state.</summary>
+        internal readonly Dictionary<int, string> states = new Dictionary<int, string>();
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         [field: SerializeField] public AnimatorCullingMode cullingMode { get; set; }
