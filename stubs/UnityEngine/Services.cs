@@ -230,8 +230,8 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        /// <summary>Set by the host; a desktop model by default.</summary>
-        public static string deviceModel { get; set; } = "Desktop PC";
+        /// <summary>The environment variable DEVICE_MODEL where it is set, else a desktop model.</summary>
+        public static string deviceModel { get; set; } = Environment.GetEnvironmentVariable("DEVICE_MODEL") ?? "Desktop PC";
     }
 
     public static class QualitySettings
