@@ -16,7 +16,6 @@ public class MenuTests
         {
             game.Launch();
             GameController gc = game.Gc;
-            game.Run("send /Canvas/FlagButton ShowdeletepPrefs");
             game.Run("send GameController ShowdeletepPrefs");
             Assert.True(game.Shown("/Canvas/DeleteProgression"));
             Assert.True(gc.GameIsPaused());

@@ -188,7 +188,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutine(this, null); }
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 
         public static void print(object message) { Debug.Log(message); }
@@ -260,8 +259,6 @@ namespace UnityEngine
                 return t;
             }
         }
-
-        public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index) { return children[index]; }
 
