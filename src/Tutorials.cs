@@ -492,7 +492,8 @@ public class Tutorial : MonoBehaviour {
 	}
 
 	public void ShowShrinkGrowDelay(){
-		StartCoroutine(ShowForce(0.3f));
+		delayMethod=ShowShrinkGrow;
+		StartCoroutine(Show(0.3f,true));
 	}
 
 

@@ -79,6 +79,8 @@ public class TutorialTests
             game.Tap();
             Assert.True(game.Gc.gameon);
             Assert.False(game.Gc.GameIsPaused());
+            game.Run("send /Canvas/tutorial ShowShrinkGrowDelay", "wait 0.5");
+            Assert.Equal("ShrinkGrow", Box(game));
         }
     }
 
