@@ -34,12 +34,12 @@ public class UIAdsNoChoice : UIDefaultWindow {
 		timerBox=transform.Find("TimerText").gameObject;
 		timerText=timerBox.GetComponent<Text>();
 		
-		// Status is checked first and SetReady runs after it, so the window opens showing the
-		// ready text.
+		// SetReady runs first and the status check after it, so the window opens on the text that
+		// matches the ad's status; with no callback it shows the ready text.
 		mainText.text=gameController.GetText("ads_life_restore");
 		
-		CheckStatus();
 		SetReady();
+		CheckStatus();
 		
 	}
 
@@ -70,7 +70,7 @@ public class UIAdsNoChoice : UIDefaultWindow {
 		sbyte maxLive=gameController.GetCurrentMaxLives();
 		
 		string txt=gameController.GetText("ads_life_restore");
-		txt=txt.Replace("3","1");
+		txt=txt.Replace("3",maxLive.ToString());
 		
 		mainText.text=txt;
 		
@@ -99,12 +99,12 @@ public class UIAdsNoChoice : UIDefaultWindow {
 	// Update is called once per frame
 	void Update () {
 		
-		// Negative values leave the text unchanged. The cast binds before /60, so 125.4 s gives 2
-		// minutes and round(5.4)=5 seconds, shown as "02:05".
+		// Negative values leave the text unchanged. The time is rounded to whole seconds first, so
+		// 125.4 s is shown as "02:05" and 119.6 s as "02:00".
 		if(gameController.lifeRestoreTimeCurrent>=0){
 			
-			int sec= (int)Mathf.Round(gameController.lifeRestoreTimeCurrent%60);
-			int mi= (int)gameController.lifeRestoreTimeCurrent/60;
+			int sec= (int)Mathf.Round(gameController.lifeRestoreTimeCurrent)%60;
+			int mi= (int)Mathf.Round(gameController.lifeRestoreTimeCurrent)/60;
 			
 			timerText.text=mi.ToString("00")+":"+sec.ToString("00");
 			

@@ -177,7 +177,7 @@ public class LivesTests
             game.Run("touch Water", "wait 18");
             Assert.Equal("0", game.Gc.sunsText.text);
             Assert.True(game.Shown("/Canvas/VideoPubNoChoiceIAP"));
-            Assert.Contains("1", game.Text("/Canvas/VideoPubNoChoiceIAP/MainText"));
+            Assert.Equal("No suns left! Watch a video to get 3 suns back.", game.Text("/Canvas/VideoPubNoChoiceIAP/MainText"));
             Assert.Matches("^0[89]:[0-5][0-9]$", game.Text("/Canvas/VideoPubNoChoiceIAP/TimerText"));
             game.Run("press 900 300", "release", "wait 1");
             Assert.False(game.Gc.gameon);
@@ -197,6 +197,22 @@ public class LivesTests
             game.Run("wait 1");
             Assert.Equal("1", game.Text("/Canvas/Suns"));
             Assert.False(game.Shown("/Canvas/VideoPubNoChoiceIAP"));
+        }
+    }
+
+    [Fact]
+    public void APopupOpenedWhileTheAdIsNotReadyShowsTheNoConnectionTextAndDoesNotConfirm()
+    {
+        using (GameSession game = new GameSession(level: 1, prefs: Lives(0)))
+        {
+            UIAdsNoChoice popup = Engine.Objects.First(go => go.name == "VideoPubNoChoiceIAP").GetComponent<UIAdsNoChoice>();
+            popup.OnStatusChangeCallback = () => false;
+            game.Run("frames 10");
+            game.Gc.CheckLives();
+            game.Run("frames 1");
+            Assert.Equal("No connection. Your 3 suns come back over time.", game.Text("/Canvas/VideoPubNoChoiceIAP/MainText"));
+            game.Run("send /Canvas/VideoPubNoChoiceIAP ConfirmAndHide", "frames 1");
+            Assert.True(game.Shown("/Canvas/VideoPubNoChoiceIAP"));
         }
     }
 
