@@ -182,6 +182,7 @@ public class Sun : MonoBehaviour
         selfColl = transform.Find("BounceTrigger").GetComponent<CircleCollider2D>();
         rb.velocity = new Vector2(xSpeed, 0);
         stoppedTimeoutCurrent = stoppedTimeout;
+        currentDrownTime = drownTime;
 
         StartCoroutine(PositionsLoop());
         StartCoroutine(VelocitiesLoop());
@@ -573,7 +574,7 @@ public class Sun : MonoBehaviour
         // Pressure is read from the first touch only; the ratio to maximumPossiblePressure keeps
         // pressureThreshold in the 0..1 range across devices.
         bool mobileOption = forceTouchSupport && Input.touchCount > 0 && !Input.stylusTouchSupported;
-        bool legacyStylusOption = Input.stylusTouchSupported && Input.GetTouch(0).type == TouchType.Stylus;
+        bool legacyStylusOption = Input.stylusTouchSupported && Input.touchCount > 0 && Input.GetTouch(0).type == TouchType.Stylus;
         // With a mouse, the left button plus the right button or Space stands in for a hard press.
         if (((mobileOption || legacyStylusOption) && Input.GetTouch(0).pressure / Input.GetTouch(0).maximumPossiblePressure > pressureThreshold) || mouseOption)
         {
@@ -683,7 +684,7 @@ public class Sun : MonoBehaviour
                     {
                         bigFlamePsOn = true;
                         BigFlame.Play();
-                        BigFlameTail.radius = BigFlameTail.radius - SizeInc / 4;
+                        BigFlameTail.radius = BigFlameTailIniSize - SizeInc / 4;
                         soundmanager.PlayPowerFlame();
                         StopFlame();
                     }
