@@ -881,8 +881,8 @@ public class GameController : MonoBehaviour {
 	}
 	
 	private void RestoreTimeAndLives(){
-		// Offline regeneration: wall-clock seconds since the last save plus the part of the
-		// current countdown already used up. Example with a 180 s period, 100 s left on save and
+		// Offline regeneration: wall-clock seconds since the last save or restore plus the part of
+		// the current countdown already used up. Example with a 180 s period, 100 s left on save and
 		// 400 s away: 400 + 80 = 480 s, so 2 lives and a new countdown of 180 - 120 = 60 s.
 		float secondsPassed = (float)(GetTs()-lastPlayTs) + (lifeRestoreTimeStart-lifeRestoreTimeCurrent);
 		// Rounded remainder of the period, used to carry a partial countdown.
@@ -893,6 +893,7 @@ public class GameController : MonoBehaviour {
 		// force is false, so the restored amount is capped at the current max lives.
 		IncLives(restoreLives, false);
 		lifeRestoreTimeCurrent = lifeRestoreTimeStart - modTime;
+		lastPlayTs = GetTs();
 		SetLivesText();
 	}
 
