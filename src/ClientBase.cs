@@ -7,7 +7,6 @@ using UnityEngine;
 /// </summary>
 public class ClientBase
 {
-    // Methods
     public ClientBase()
     {
         this.upgradeCheck = true;
@@ -191,7 +190,6 @@ public class ClientBase
     }
    
 
-    // Fields
     protected string clientName;
     /// <summary>
     /// Fields not set in the constructor keep C# defaults: false, 0 or null. clientName and sdk

@@ -1,14 +1,12 @@
 using UnityEngine;
 
 using System;
-using System.Runtime.CompilerServices;
 
 /// <summary>
 /// IAP-only variant with no ads, no leaderboard, no rating prompt and no quit confirmation.
 /// </summary>
 public class DORSALIOClientOthers : ClientBase, GameClient
 {
-    // Methods
     public DORSALIOClientOthers()
     {
         this.clientName = "dorsalio-others";

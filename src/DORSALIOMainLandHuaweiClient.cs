@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class DORSALIOMainLandHuaweiClient : ClientBase, GameClient
 {
-    // Methods
     public DORSALIOMainLandHuaweiClient()
     {
         this.clientName = "dorsalio-huawei";

@@ -1,14 +1,12 @@
 using UnityEngine;
 
 using System;
-using System.Runtime.CompilerServices;
 
 /// <summary>
 /// Same settings as the other ads-free channel, but flagged as an unlockable demo.
 /// </summary>
 public class DORSALIOMainLandLYClient : ClientBase, GameClient
 {
-    // Methods
     public DORSALIOMainLandLYClient()
     {
         this.clientName = "dorsalio-ly";

@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class GenericClient : ClientBase, GameClient
 {
-    // Methods
     public GenericClient()
     {
         this.clientName = "generic";

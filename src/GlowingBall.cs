@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class GlowingBall : BlockBase, IBlock
 {
-    // Methods
     private void Awake()
     {
         base.SetBasics();
@@ -82,7 +80,6 @@ public class GlowingBall : BlockBase, IBlock
     }
     
 
-    // Fields
     public int interval;
     private Animator animator;
     private GameObject goMain;

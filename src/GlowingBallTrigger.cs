@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class GlowingBallTrigger : MonoBehaviour
 {
-    // Methods
     private void Start()
     {
         this.GlowingBallSC = base.transform.root.gameObject.GetComponent<GlowingBall>();
@@ -18,7 +17,6 @@ public class GlowingBallTrigger : MonoBehaviour
     }
     
 
-    // Fields
     private GlowingBall GlowingBallSC;
     private GameObject sunRef;
 }

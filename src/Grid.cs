@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class Grid : BlockBase, IBlock
 {
-    // Methods
     private void Awake()
     {
         base.SetBasics();
@@ -99,7 +97,6 @@ public class Grid : BlockBase, IBlock
     }
     
 
-    // Fields
     private GameObject goMain;
     public Transform MainTransform;
     public Vector3 position;

@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class Guide : MonoBehaviour
 {
-    // Methods
     private void Start()
     {
         // The five hint objects must be assigned in the Inspector, or Start throws.
@@ -93,7 +92,6 @@ public class Guide : MonoBehaviour
     }
     
 
-    // Fields
     private GameController GC;
     private bool overlevel;
     private bool OnefingerUp;
