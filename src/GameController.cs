@@ -1183,7 +1183,7 @@ public class GameController : MonoBehaviour {
 
 	private void ReportScore(){
 		// The flags score is only sent after the bounce score succeeds.
-		Social.ReportScore((long)Stats.blockTouchCount, platformLeaderboardTopBouncers, PersistCallback);
+		Social.ReportScore(Stats.blockTouchCount, platformLeaderboardTopBouncers, PersistCallback);
 	}
 
 	private void PersistCallback(bool result){

@@ -43,7 +43,7 @@ public class GlowingBall : BlockBase, IBlock
         this.direction = (this.sunRef.transform.position - base.transform.position).normalized;
         // A magnitude of 40 is added on every call, and the trigger makes that call every physics
         // step.
-        this.rb.AddForce((Vector2)(this.direction * (float)(-force)));
+        this.rb.AddForce(this.direction * -force);
     }
 
     public void Exit(Collider2D coll)

@@ -37,9 +37,7 @@ public class Grid : BlockBase, IBlock
         // The parent moves first so Main keeps the new x. Main's y then sits half its height above
         // floorposition, so a height of 300 gives floorposition + 1.5.
         base.transform.position = this.position = new Vector2(x, y);
-        Transform transform = this.goMain.transform;
-        Vector3 position = this.goMain.transform.position;
-        transform.position = new Vector2(position.x, this.floorposition + this.goMain.transform.localScale.y / 200f);
+        this.goMain.transform.position = new Vector2(this.goMain.transform.position.x, this.floorposition + this.goMain.transform.localScale.y / 200f);
     }
 
     public Vector3 GetSize()
