@@ -17,8 +17,8 @@ public class Bird : MonoBehaviour
     public Color c2;
     public Color c3;
     public Color c4;
-    private bool Fliped;
-    private bool BirCall;
+    private bool Flipped;
+    private bool BirdCall;
     private Animator animator;
     public int SunDistance;
     public ParticleSystem trailPs;
@@ -100,7 +100,7 @@ public class Bird : MonoBehaviour
                 soundmanager.PlayControl();
 
                 // Any bird call still playing is stopped once control begins.
-                if (BirCall)
+                if (BirdCall)
                 {
                     soundmanager.StopBirdCall();
                 }
@@ -185,20 +185,18 @@ public class Bird : MonoBehaviour
             if (transform.localPosition.x > sunRef.transform.localPosition.x)
             {
 
-                if (!Fliped)
+                if (!Flipped)
                 {
-                    Fliped = true;
-                    float rotX = transform.localScale.x * -1;
-                    transform.localScale = new Vector3(rotX, transform.localScale.y, 1);
+                    Flipped = true;
+                    transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, 1);
                 }
             }
             else
             {
-                if (Fliped)
+                if (Flipped)
                 {
-                    Fliped = false;
-                    float rotX = transform.localScale.x * -1;
-                    transform.localScale = new Vector3(rotX, transform.localScale.y, 1);
+                    Flipped = false;
+                    transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, 1);
                 }
             }
 
@@ -214,10 +212,10 @@ public class Bird : MonoBehaviour
         {
             SetLineOff();
 
-            if (BirCall)
+            if (BirdCall)
             {
                 soundmanager.StopBirdCall();
-                BirCall = false;
+                BirdCall = false;
             }
         }
     }
@@ -233,10 +231,10 @@ public class Bird : MonoBehaviour
         {
 
             // The call plays once per press and not while control is active.
-            if (!BirCall && !controlPsOn)
+            if (!BirdCall && !controlPsOn)
             {
                 soundmanager.PlayBirdCall();
-                BirCall = true;
+                BirdCall = true;
             }
 
             // While the sun is controlled no line is set here, so any earlier line stays until it
@@ -251,22 +249,20 @@ public class Bird : MonoBehaviour
                 // The far end is as wide as half the sun's x scale.
                 lineRenderer.SetWidth(0.05f, sunRef.gameObject.transform.localScale.x / 2);
 
-                // Despite their names, birdPosition holds the sun's position and sunPosition holds
-                // the bird's.
-                Vector3 birdPosition = sunRef.transform.localPosition;
-                Vector3 sunPosition = transform.localPosition;
+                Vector3 sunPosition = sunRef.transform.localPosition;
+                Vector3 birdPosition = transform.localPosition;
                 // The start point shifts 1.4 toward the bird's facing side.
-                if (!Fliped)
+                if (!Flipped)
                 {
-                    sunPosition.x += 1.4f;
-                    lineRenderer.SetPosition(0, sunPosition);
-                    lineRenderer.SetPosition(1, birdPosition);
+                    birdPosition.x += 1.4f;
+                    lineRenderer.SetPosition(0, birdPosition);
+                    lineRenderer.SetPosition(1, sunPosition);
                 }
                 else
                 {
-                    sunPosition.x -= 1.4f;
-                    lineRenderer.SetPosition(0, sunPosition);
-                    lineRenderer.SetPosition(1, birdPosition);
+                    birdPosition.x -= 1.4f;
+                    lineRenderer.SetPosition(0, birdPosition);
+                    lineRenderer.SetPosition(1, sunPosition);
                 }
             }
         }

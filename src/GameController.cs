@@ -587,7 +587,7 @@ public class GameController : MonoBehaviour {
 		// restore time again if one was bought, so this order matters.
 		lifeRestoreTimeStart = gameClient.GetLifeRestoreTime();
 		maxLivesLevel2 = gameClient.GetMaxLivesLevel2();
-		maxLivesLevel2LeveId = gameClient.GetMaxLivesLevel2LevelId();
+		maxLivesLevel2LevelId = gameClient.GetMaxLivesLevel2LevelId();
 		
 		if ((gameClient.GetIAPEnabled()) && (gameClient.GetAdsEnabledLives())){
 			//ads and iap = yellow level popup
@@ -926,8 +926,8 @@ public class GameController : MonoBehaviour {
 		if (iapUserMaxLives >= 0){
 			return (sbyte)iapUserMaxLives;
 		}
-		// From maxLivesLevel2LeveId on, the higher limit applies.
-		if (userTargetLevel >= maxLivesLevel2LeveId){
+		// From maxLivesLevel2LevelId on, the higher limit applies.
+		if (userTargetLevel >= maxLivesLevel2LevelId){
 			return maxLivesLevel2;
 		}
 		return maxLives;
@@ -2183,7 +2183,7 @@ public class GameController : MonoBehaviour {
 
 	public sbyte maxLives = 3;
 	private sbyte maxLivesLevel2 = 5;
-	private int maxLivesLevel2LeveId = 8;
+	private int maxLivesLevel2LevelId = 8;
 	private float lifeRestoreTimeStart = 180;
 
     public int hackSetFlagCount;

@@ -36,7 +36,7 @@ public class GlowingBall : BlockBase, IBlock
         this.goMain.transform.localScale = new Vector2(scale.x / 100f, scale.x / 100f);
     }
 
-    public void SunHisIn(Collider2D coll)
+    public void SunIsIn(Collider2D coll)
     {
         // Normalized in 3D before z is dropped, so a z offset shortens the push. Coincident
         // centres give zero force.

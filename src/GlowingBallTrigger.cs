@@ -13,7 +13,7 @@ public class GlowingBallTrigger : MonoBehaviour
 
     private void OnTriggerStay2D(Collider2D sun)
     {
-        this.GlowingBallSC.SunHisIn(sun);
+        this.GlowingBallSC.SunIsIn(sun);
     }
     
 

@@ -478,11 +478,11 @@ public class Sun : MonoBehaviour
 			mousePos3D.z = -Camera.main.transform.position.z;
 			Vector2 mousePoint = Camera.main.ScreenToWorldPoint( mousePos3D );
 
-            float auxControlForc = controlForce;
+            float auxControlForce = controlForce;
 
             // Feather raises both the pull force and the speed cap while steering the bird.
             if(FeatherOn){
-                auxControlForc += controlExtraForce;
+                auxControlForce += controlExtraForce;
                 if (rb.velocity.magnitude > controlExtraTopSpeed)
                 {
                     rb.velocity = rb.velocity.normalized * controlExtraTopSpeed;
@@ -495,7 +495,7 @@ public class Sun : MonoBehaviour
 
 			// The pull is a fixed magnitude toward the pointer, independent of how far away the
 			// pointer is.
-			rb.AddForce((mousePoint-rb.position).normalized*auxControlForc);
+			rb.AddForce((mousePoint-rb.position).normalized*auxControlForce);
         }
 
     }

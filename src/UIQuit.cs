@@ -7,14 +7,14 @@ public class UIQuit : UIDefaultWindow {
 	
 	GameObject textGO;
 	
-	protected Text text1;
+	protected Text quitText;
 	
 	#region Setup
 	
 	void Awake () {
 		gameController = GameObject.Find("GameController").GetComponent<GameController>();
 		textGO = transform.Find("QuitBackText").gameObject;
-		text1 = textGO.GetComponent<Text>();
+		quitText = textGO.GetComponent<Text>();
 	}
 		
 	#endregion
@@ -23,7 +23,7 @@ public class UIQuit : UIDefaultWindow {
 	
 	void Start () {
 		// Runs in Start, after every Awake, so the controller is ready to supply localized text.
-		text1.text = gameController.GetText("quit");
+		quitText.text = gameController.GetText("quit");
 	}
 	
 	#endregion
