@@ -889,7 +889,7 @@ public class GameController : MonoBehaviour {
 		float modTime = Mathf.Round(secondsPassed % lifeRestoreTimeStart);
 		// Clamped to 0..127 so the sbyte cast cannot wrap; a clock set backwards gives a negative
 		// span and restores nothing.
-		sbyte restoreLives = (sbyte)Mathf.Clamp(secondsPassed / lifeRestoreTimeStart, 0, 127);
+		sbyte restoreLives = (sbyte)Mathf.Clamp(secondsPassed / lifeRestoreTimeStart, 0, sbyte.MaxValue);
 		// force is false, so the restored amount is capped at the current max lives.
 		IncLives(restoreLives, false);
 		lifeRestoreTimeCurrent = lifeRestoreTimeStart - modTime;
@@ -1888,7 +1888,7 @@ public class GameController : MonoBehaviour {
 		}
 		// Sum is computed as int and capped at 127 before the sbyte cast so a large purchase
 		// cannot wrap negative.
-		currentLives = (sbyte)Mathf.Min(currentLives + amount, 127);
+		currentLives = (sbyte)Mathf.Min(currentLives + amount, sbyte.MaxValue);
 		if (currentLives > 0){
 			uiAdsNoChoice.Hide();
 		}
