@@ -103,8 +103,9 @@ public class UIAdsNoChoice : UIDefaultWindow {
 		// 125.4 s is shown as "02:05" and 119.6 s as "02:00".
 		if(gameController.lifeRestoreTimeCurrent>=0){
 			
-			int sec= (int)Mathf.Round(gameController.lifeRestoreTimeCurrent)%60;
-			int mi= (int)Mathf.Round(gameController.lifeRestoreTimeCurrent)/60;
+			int total= (int)Mathf.Round(gameController.lifeRestoreTimeCurrent);
+			int sec= total%60;
+			int mi= total/60;
 			
 			timerText.text=mi.ToString("00")+":"+sec.ToString("00");
 			
